@@ -1,0 +1,125 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Keeps the view centred between the two trains, zooms between minZoom and maxZoom, and shakes on
+/// request.
+/// </summary>
+public class CameraLogic : MonoBehaviour
+{
+	public GameObject trainTop;
+
+	public GameObject trainBottom;
+
+	private float depth;
+
+	public static CameraLogic S;
+
+	private float trainLength;
+
+	private float camStartX;
+
+	public float shake;
+
+	private float baseShake;
+
+	public float zoomSpeed = 0.1f;
+
+	public float growBounds = 0.1f;
+
+	public float shrinkBounds = 0.05f;
+
+	public float startingZoom = 5f;
+
+	private float minZoom = 5f;
+
+	private float maxZoom = 6f;
+
+	public float shakeTime = 0.7f;
+
+	public float shakeAmount = 0.7f;
+
+	public CameraLogic()
+	{
+	}
+
+	private void Awake()
+	{
+		// Static handle set in Awake; the last instance to wake replaces any earlier one.
+		CameraLogic.S = this;
+	}
+
+	private void Start()
+	{
+		// Read before the Find calls below, so the inspector must assign trainBottom. With 4 cars,
+		// trainLength = 2.666 * 4 / 2 = 5.332.
+		TrainData component = this.trainBottom.GetComponent<TrainData>();
+		this.trainLength = 2.666f * (float)component.trainCarNumStart / 2f;
+		this.depth = base.transform.position.z;
+		Camera.main.orthographicSize = this.startingZoom;
+		this.trainTop = GameObject.Find("Train_top");
+		this.trainBottom = GameObject.Find("Train_bottom");
+		this.camStartX = this.trainTop.transform.position.x;
+		this.baseShake = this.shakeAmount;
+	}
+
+	private void Update()
+	{
+		// Only the first STATE value resets zoom; every other state runs shake, zoom and follow.
+		if (GameManager.S.cur_state != default(GameManager.STATE))
+		{
+			if (this.shake > 0f)
+			{
+				// The shake amplitude drops by deltaTime each frame, so the shake fades until
+				// Shake() restores baseShake.
+				Vector3 vector = UnityEngine.Random.insideUnitCircle * this.shakeAmount;
+				vector.z = -10f;
+				base.transform.localPosition = vector;
+				this.shakeAmount -= Time.deltaTime;
+				this.shake -= Time.deltaTime;
+			}
+			else
+			{
+				if (this.IsGrowable())
+				{
+					// zoomSpeed is the fraction of the remaining gap closed each frame.
+					Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, this.maxZoom, this.zoomSpeed);
+				}
+				if (this.IsReducable())
+				{
+					Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, this.minZoom, this.zoomSpeed);
+				}
+				// x stays at the start position; only y follows the trains' midpoint.
+				Vector3 position = new Vector3(this.camStartX, (this.trainTop.transform.position.y + this.trainBottom.transform.position.y) / 2f, this.depth);
+				base.transform.position = position;
+			}
+		}
+		else
+		{
+			Camera.main.orthographicSize = this.startingZoom;
+		}
+	}
+
+	private bool IsGrowable()
+	{
+		Vector3 position = this.trainTop.transform.position;
+		position.x += this.trainLength;
+		Vector3 position2 = this.trainTop.transform.position;
+		position.x -= this.trainLength;
+		Vector3 vector = Camera.main.WorldToViewportPoint(position);
+		Vector3 vector2 = Camera.main.WorldToViewportPoint(position2);
+		return vector.x >= 0.5f + this.growBounds || vector2.x - this.trainLength <= 0.5f - this.growBounds;
+	}
+
+	private bool IsReducable()
+	{
+		Vector3 vector = Camera.main.WorldToViewportPoint(this.trainTop.transform.position);
+		return vector.x + this.trainLength < 0.5f + this.shrinkBounds && vector.x - this.trainLength > 0.5f - this.shrinkBounds && Camera.main.orthographicSize > this.minZoom;
+	}
+
+	public void Shake()
+	{
+		this.shake = this.shakeTime;
+		this.shakeAmount = this.baseShake;
+	}
+}
