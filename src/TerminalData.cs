@@ -380,7 +380,7 @@ public class TerminalData : MonoBehaviour {
             if (other.gameObject.GetComponent<PlayerData>().curTerminal == null) {
                 other.gameObject.GetComponent<PlayerData>().curTerminal = this;
                 terminalCanvasObj.SetActive(true);
-                if (other.gameObject.GetComponent<PlayerData>().state == PlayerData.State.FREE) { //Temporarily only working when both is in an idle state
+                if (other.gameObject.GetComponent<PlayerData>().state == PlayerData.State.WALKING) { //Temporarily only working when both is in an idle state
                     // Weapon terminals that are idle or building show Remove and Attack tips;
                     // every other terminal shows its type's action word.
                     if (this.curTrainUpgrade != null && (state == State.OPEN || state == State.BUILD) && (this.curTrainUpgrade.GetComponent<ControllableWeapon>() != null)) {
