@@ -99,9 +99,8 @@ public class ControllableShield : TrainUpgrade
         {
             curHealth += healthGain;
             curHealth = curHealth > health ? health : curHealth;
-            // This checks max health, not current health, so the collider comes back on the first
-            // recharge frame after destruction.
-            if ((health>25f) && !polyCollider2D.enabled)
+            // A destroyed shield comes back once its recharging health is above 25.
+            if ((curHealth>25f) && !polyCollider2D.enabled)
             {
                 polyCollider2D.enabled = true;
                 sprend.enabled = true;

@@ -214,6 +214,8 @@ public class TerminalData : MonoBehaviour {
             gunDestroy.Play();
         }
         terminalCanvas.HideProgress();
+        // Only weapons report their destruction here.
+        transform.root.GetComponent<TrainData>().weaponsNum--;
         // After a destroyed upgrade, a player still at the terminal goes straight back to choosing
         // a replacement.
         if (currentPlayer != null) {
@@ -226,6 +228,10 @@ public class TerminalData : MonoBehaviour {
 
     public void ResetUpgrade() {
         if (curTrainUpgradeObj) {
+            // A weapon counts from the moment it is committed to be built; previews don't.
+            if (curTrainUpgradeObj.GetComponent<ControllableWeapon>() && curTrainUpgrade.state != TrainUpgrade.State.PREVIEW) {
+                transform.root.GetComponent<TrainData>().weaponsNum--;
+            }
             // Destroy is deferred to the end of the frame, so the references are cleared now to
             // stop this frame's code from using the dying object.
             UnityEngine.Object.Destroy(curTrainUpgradeObj);
@@ -290,6 +296,9 @@ public class TerminalData : MonoBehaviour {
                     terminalCanvas.SetTip(0, "Exit", terminalCanvas.bButtSprite);
                     state = State.BUILD;
                     curTrainUpgradeObj.GetComponent<TrainUpgrade>().state = TrainUpgrade.State.BUILD;
+                    if (curTrainUpgradeObj.GetComponent<ControllableWeapon>()) {
+                        transform.root.GetComponent<TrainData>().weaponsNum++;
+                    }
                     if (currentPlayer != null) {
                         curTrainUpgrade.active = true;
                     } else {
@@ -347,13 +356,14 @@ public class TerminalData : MonoBehaviour {
     }
 
     /// <summary>
-    /// curRemoveTime is reset when X is released but never increased here, so holding X reaches
-    /// REMOVE only when removeTime is below zero.
+    /// curRemoveTime counts how long X is held and is reset when X is released, so holding X for
+    /// longer than removeTime reaches REMOVE.
     /// </summary>
     protected virtual void DoControl() {
         float removeTime = curTrainUpgrade.removeTime;
         if (currentPlayer != null) {
             if (currentPlayer.GetButton("X")) {
+                curRemoveTime += Time.deltaTime;
                 if (curRemoveTime > removeTime) {
                     state = State.REMOVE;
                 }

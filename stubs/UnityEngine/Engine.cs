@@ -304,7 +304,11 @@ namespace UnityEngine
                     if (!bodies[i] && !bodies[j]) continue;
                     if (Physics2D.Overlap(boxes[i], boxes[j])) now.Add((a, b));
                 }
-            foreach (var pair in now) Trigger(pair, touching.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+            foreach (var pair in now)
+            {
+                if (!touching.Contains(pair)) Trigger(pair, "OnTriggerEnter2D");
+                Trigger(pair, "OnTriggerStay2D");
+            }
             foreach (var pair in touching) if (!now.Contains(pair)) Trigger(pair, "OnTriggerExit2D");
             touching = now;
         }
