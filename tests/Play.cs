@@ -69,6 +69,15 @@ static class Play
         return terminal.curTrainUpgradeObj.GetComponent<ControllableWeapon>();
     }
 
+    /// <summary>Builds the first preview with the player waiting, until the player controls it.</summary>
+    public static ControllableWeapon Control(int id, TerminalData terminal)
+    {
+        ControllableWeapon weapon = Build(id, terminal);
+        Until(() => terminal.state == TerminalData.State.CONTROL, 5.2f);
+        Game.Wait(0.04f);
+        return weapon;
+    }
+
     /// <summary>The stick pushed for one frame, then let go.</summary>
     public static void Flick(int id, float direction)
     {

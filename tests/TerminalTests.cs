@@ -47,9 +47,7 @@ public class TerminalTests
     {
         Play.ToRound();
         TerminalData terminal = Play.Attack(false);
-        ControllableWeapon weapon = Play.Build(2, terminal);
-        Play.Until(() => terminal.state == TerminalData.State.CONTROL, 5.2f);
-        Game.Wait(0.04f);
+        ControllableWeapon weapon = Play.Control(2, terminal);
         Assert.Same(Rewired.ReInput.players.GetPlayer(2), weapon.currentPlayer);
 
         Game.Press(2, "X");
@@ -73,8 +71,7 @@ public class TerminalTests
     {
         Play.ToRound();
         TerminalData terminal = Play.Attack(false);
-        ControllableWeapon weapon = Play.Build(2, terminal);
-        Play.Until(() => terminal.state == TerminalData.State.CONTROL, 5.2f);
+        ControllableWeapon weapon = Play.Control(2, terminal);
         Image fill = terminal.terminalCanvasObj.GetComponent<TerminalCanvas>().upgradeFill.GetComponent<Image>();
         weapon.TakeDamage(10f);
         Game.Wait(0.04f);
