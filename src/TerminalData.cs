@@ -228,8 +228,9 @@ public class TerminalData : MonoBehaviour {
 
     public void ResetUpgrade() {
         if (curTrainUpgradeObj) {
-            // A weapon counts from the moment it is committed to be built; previews don't.
-            if (curTrainUpgradeObj.GetComponent<ControllableWeapon>() && curTrainUpgrade.state != TrainUpgrade.State.PREVIEW) {
+            // A weapon counts from the moment it is committed to be built; previews don't, and a
+            // shot-down one was already uncounted by UpgradeDestroyed.
+            if (curTrainUpgradeObj.GetComponent<ControllableWeapon>() && curTrainUpgrade.state != TrainUpgrade.State.PREVIEW && !curTrainUpgrade.IsDestroyed()) {
                 transform.root.GetComponent<TrainData>().weaponsNum--;
             }
             // Destroy is deferred to the end of the frame, so the references are cleared now to

@@ -182,11 +182,11 @@ public class PresentationTests
         Assert.All(root.GetComponentsInChildren<Image>(), i => Assert.Equal(new Color(1f, 1f, 1f, 0.2f), i.color));
 
         Color c = new Color(0.2f, 0.4f, 0.6f, 0.5f);
-        Color same = Utilities.TransformHSV(c, 0f, 1f, 1f), darker = Utilities.TransformHSV(c, 0f, 1f, 0.5f), grey = Utilities.TransformHSV(c, 90f, 0f, 1f);
+        Color same = Utilities.TransformHSV(c, 0f, 1f, 1f), darker = Utilities.TransformHSV(c, 0f, 1f, 0.5f), turned = Utilities.TransformHSV(c, 90f, 1f, 1f);
         Assert.Equal(new[] { 0.2f, 0.4f, 0.6f, 1f }, new[] { same.r, same.g, same.b, same.a }.Select(v => (float)System.Math.Round(v, 2)));
         Assert.Equal(new[] { 0.1f, 0.2f, 0.3f }, new[] { darker.r, darker.g, darker.b }.Select(v => (float)System.Math.Round(v, 2)));
-        float luma = 0.299f * 0.2f + 0.587f * 0.4f + 0.114f * 0.6f;
-        Assert.All(new[] { grey.r, grey.g, grey.b }, v => Assert.Equal(luma, v, 4));
+        // At 90 degrees cos is 0 and sin is 1: r = (0.299+0.168)*0.2 + (0.587+0.33)*0.4 + (0.114-0.497)*0.6, and so on.
+        Assert.Equal(new[] { 0.2304f, 0.4866f, 0.0712f }, new[] { turned.r, turned.g, turned.b }.Select(v => (float)System.Math.Round(v, 4)));
     }
 
     [Fact]

@@ -80,11 +80,16 @@ public class TerminalTests
         Game.Wait(2.1f);
         Assert.Equal(0f, fill.transform.parent.GetComponent<Image>().color.a, 3);
 
+        TrainData train = Play.Train(false).GetComponent<TrainData>();
+        int weapons = train.weaponsNum;
+        Game.Axis(2, "Horizontal", 1f);
         weapon.TakeDamage(40f);
         Assert.True(terminal.gunDestroy.isPlaying);
         Assert.Equal(TerminalData.State.SELECT, terminal.state);
         Game.Wait(0.04f);
         Assert.False(weapon);
+        Assert.Equal(weapons - 1, train.weaponsNum);
+        Game.Axis(2, "Horizontal", 0f);
 
         TerminalData unattended = Play.Attack(false, 1);
         weapon = Play.Build(3, unattended);
