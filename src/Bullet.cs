@@ -126,8 +126,8 @@ public class Bullet : MonoBehaviour
                 }
 
                 ControllableShield coolShield = coll.gameObject.GetComponent<ControllableShield>();
-                // A bullet leaves its own side's shield without being destroyed; enemy shield hits
-                // fall through and the bullet survives.
+                // A bullet leaves its own side's shield without being destroyed; on an enemy shield
+                // the shield's TakeDamage destroys it.
                 if (coolShield.isTopCar == isTopTrainBullet)
                 {
                     return;

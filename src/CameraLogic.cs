@@ -105,16 +105,18 @@ public class CameraLogic : MonoBehaviour
 		Vector3 position = this.trainTop.transform.position;
 		position.x += this.trainLength;
 		Vector3 position2 = this.trainTop.transform.position;
-		position.x -= this.trainLength;
+		position2.x -= this.trainLength;
 		Vector3 vector = Camera.main.WorldToViewportPoint(position);
 		Vector3 vector2 = Camera.main.WorldToViewportPoint(position2);
-		return vector.x >= 0.5f + this.growBounds || vector2.x - this.trainLength <= 0.5f - this.growBounds;
+		return vector.x >= 0.5f + this.growBounds || vector2.x <= 0.5f - this.growBounds;
 	}
 
 	private bool IsReducable()
 	{
 		Vector3 vector = Camera.main.WorldToViewportPoint(this.trainTop.transform.position);
-		return vector.x + this.trainLength < 0.5f + this.shrinkBounds && vector.x - this.trainLength > 0.5f - this.shrinkBounds && Camera.main.orthographicSize > this.minZoom;
+		// The train's half length in viewport units, as the ends are compared in IsGrowable.
+		float length = Camera.main.WorldToViewportPoint(this.trainTop.transform.position + Vector3.right * this.trainLength).x - vector.x;
+		return vector.x + length < 0.5f + this.shrinkBounds && vector.x - length > 0.5f - this.shrinkBounds && Camera.main.orthographicSize > this.minZoom;
 	}
 
 	public void Shake()

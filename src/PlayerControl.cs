@@ -30,11 +30,11 @@ public class PlayerControl : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Returns before touching rb.velocity, so in these cases the body keeps its previous
-        // velocity.
-        if (playerData.state == PlayerData.State.STUNNED || GameManager.S.cur_state != GameManager.STATE.MAIN) return;
+        // A stunned body keeps its knockback velocity in MAIN; outside MAIN every body is stopped
+        // below.
+        if (playerData.state == PlayerData.State.STUNNED && GameManager.S.cur_state == GameManager.STATE.MAIN) return;
 
-        if(playerData.state != PlayerData.State.USING)
+        if(playerData.state != PlayerData.State.USING && GameManager.S.cur_state == GameManager.STATE.MAIN)
         {
             float moveX = player.GetAxis("Horizontal");
             float moveY = player.GetAxis("Vertical");

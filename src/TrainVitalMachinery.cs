@@ -104,19 +104,19 @@ public class TrainVitalMachinery : MonoBehaviour, IDamageable
             {
                 sprend.sprite = destroyedSprite;
             }
-            //Smoke, Fire or something
             else
             {
-                coll.enabled = false;
                 sprend.enabled = false;
-                parentTrainCar.DestroyCar();
-                //Enable Particle Systems
-                smoke.Play();
-                explosion.Play();
-                audioSrc.clip = explosionSound;
-                audioSrc.Play();
-                CameraLogic.S.Shake();
             }
+            //Smoke, Fire or something
+            coll.enabled = false;
+            parentTrainCar.DestroyCar();
+            //Enable Particle Systems
+            smoke.Play();
+            explosion.Play();
+            audioSrc.clip = explosionSound;
+            audioSrc.Play();
+            CameraLogic.S.Shake();
         }
 
         if (flasher)

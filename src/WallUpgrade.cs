@@ -74,6 +74,7 @@ public class WallUpgrade : TrainUpgrade, IDamageable
     void InitSpriteTransitions()
     {
         curWallSprite = wallSprites.Length - 1;
+        wallUpSR = GetComponent<SpriteRenderer>();
         wallUpSR.sprite = wallSprites[curWallSprite];
         // Floor makes the bands equal in size; 3 sprites give 33 health per sprite.
         dmgPerSprite = Mathf.Floor(100.0f / wallSprites.Length);

@@ -22,6 +22,14 @@ public class PresentationTests
         Assert.InRange(cam.orthographicSize, 5.1f, 6f);
         Game.Wait(3f);
         Assert.Equal(6f, cam.orthographicSize, 2);
+        // With wider bounds a fitting train zooms back in, and an end near the edge zooms out.
+        CameraLogic.S.growBounds = 0.4f;
+        CameraLogic.S.shrinkBounds = 0.3f;
+        Game.Wait(1.5f);
+        Assert.Equal(5f, cam.orthographicSize, 2);
+        Play.Train(true).transform.position = new Vector3(-3.5f, 3.5f, 0f);
+        Game.Wait(1f);
+        Assert.InRange(cam.orthographicSize, 5.2f, 5.4f);
         Play.Train(false).transform.position = new Vector3(0f, -4.5f, 0f);
         Game.Wait(0.04f);
         Assert.Equal(new Vector3(0f, -0.5f, -10f), cam.transform.position);

@@ -189,6 +189,10 @@ public class UpgradeTests
         Assert.True(warning);
         Game.Wait(0.2f);
         Assert.False(warning);
+
+        WallUpgrade fresh = new GameObject("Fresh").AddComponent<SpriteRenderer>().gameObject.AddComponent<WallUpgrade>();
+        fresh.InitializeSprites(wall.wallSprites);
+        Assert.Same(wall.wallSprites[2], fresh.GetComponent<SpriteRenderer>().sprite);
     }
 
     [Fact]
@@ -208,6 +212,14 @@ public class UpgradeTests
         Assert.True(vital.transform.parent.GetComponent<TrainCar>().isDestroyed);
         Assert.Same(vital.explosionSound, vital.GetComponent<AudioSource>().clip);
         Assert.True(CameraLogic.S.shake > 0f);
+
+        TrainVitalMachinery wrecked = Play.All<TrainVitalMachinery>(false)[0];
+        wrecked.destroyedSprite = new Sprite("wreck", 0.6f, 0.4f);
+        wrecked.TakeDamage(10f);
+        Assert.Same(wrecked.destroyedSprite, wrecked.GetComponent<SpriteRenderer>().sprite);
+        Assert.True(wrecked.GetComponent<SpriteRenderer>().enabled && wrecked.explosion.isPlaying);
+        Assert.False(wrecked.GetComponent<Collider2D>().enabled);
+        Assert.True(wrecked.transform.parent.GetComponent<TrainCar>().isDestroyed);
     }
 
     [Fact]
