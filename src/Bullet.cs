@@ -161,7 +161,7 @@ public class Bullet : MonoBehaviour
                 //Stun
                 if (pd.state != PlayerData.State.STUNNED)
                 {
-                    if (pd.curTerminal != null)
+                    if (pd.curTerminal != null && pd.state == PlayerData.State.USING)
                     {
                         pd.LeaveTerminal();
                     }

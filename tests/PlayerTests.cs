@@ -93,12 +93,23 @@ public class PlayerTests
     }
 
     [Fact]
-    public void ABulletStunsAPlayerKnocksItBackAndThrowsItOffItsTerminalForStunnedTimer()
+    public void ABulletStunsAPlayerKnocksItBackAndThrowsItOffItsOwnTerminalForStunnedTimer()
     {
         Play.ToRound();
         PlayerData player = Play.Player(2);
-        Play.Board(2, Play.Attack(false));
+        TerminalData terminal = Play.Attack(false);
+        Play.Board(2, terminal);
         Vector3 at = player.transform.position;
+
+        PlayerData walker = Play.Player(3);
+        walker.transform.position = at + Vector3.right * 0.42f;
+        Game.Wait(0.04f);
+        Assert.Same(terminal, walker.curTerminal);
+        Play.Shoot("Cannon", walker.transform.position - Vector3.up, new Vector2(0f, 10f), true);
+        Play.Until(() => walker.state == PlayerData.State.STUNNED, 0.3f);
+        Assert.Equal(PlayerData.State.USING, player.state);
+        Assert.Equal(TerminalData.State.SELECT, terminal.state);
+
         Bullet bullet = Play.Shoot("Cannon", at - Vector3.up, new Vector2(0f, 10f), true);
         Play.Until(() => player.state == PlayerData.State.STUNNED, 0.3f);
         Assert.Null(player.curTerminal);
