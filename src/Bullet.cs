@@ -96,7 +96,7 @@ public class Bullet : MonoBehaviour
                 }
                 if (flasher != null)
                 {
-                    flasher.FlashOneShot(0.1f);
+                    flasher.FlashOneShot(Constants.BulletFlashDuration);
                 }
             }
         }

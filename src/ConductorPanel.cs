@@ -35,12 +35,12 @@ public class ConductorPanel : TrainUpgrade {
             if (currentPlayer.GetAxis("Horizontal") > .5f) {
                 if (train.transform.position.x < Camera.main.transform.position.x + 3.5f) {
                     // A fixed step per frame, so the speed depends on frame rate.
-                    train.transform.position += Vector3.right * .075f;
+                    train.transform.position += Vector3.right * Constants.trainConductorSpeed;
                 }
             }
             if(currentPlayer.GetAxis("Horizontal") < -.5f) {
                 if (train.transform.position.x > Camera.main.transform.position.x - 3.5f) {
-                    train.transform.position += Vector3.left * .075f;
+                    train.transform.position += Vector3.left * Constants.trainConductorSpeed;
                 }
             }
         }

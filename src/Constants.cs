@@ -139,9 +139,6 @@ public class Constants
 
 	public const float trainConductorSpeed = 0.075f;
 
-	/// <summary>
-	/// Matches the 0.8 literal in LoopedMove.
-	/// </summary>
 	public const float BackgroundScrollSpeed = 0.8f;
 
 	/// <summary>

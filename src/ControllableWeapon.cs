@@ -300,8 +300,8 @@ public class ControllableWeapon : TrainUpgrade
 
         if (flasher)
         {
-            flasher.FlashOneShot(0.1f);
-            barrelFlasher.FlashOneShot(0.1f);
+            flasher.FlashOneShot(Constants.ControllableWeaponDamageFlashDuration);
+            barrelFlasher.FlashOneShot(Constants.ControllableWeaponDamageFlashDuration);
         }
     }
 }

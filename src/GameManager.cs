@@ -373,7 +373,7 @@ public class GameManager : MonoBehaviour
         while (true)
         {
             curDyanmicWall = Instantiate(dynamicWallPrefab, dynamicWallSpawnAnchor.transform.position, Quaternion.identity);
-            yield return new WaitForSeconds(1.5f);
+            yield return new WaitForSeconds(Constants.DynamicWallOnDuration);
             for (int i = 0; i < curDyanmicWall.transform.childCount; i++)
             {
                 GameObject wall = curDyanmicWall.transform.GetChild(i).gameObject;
@@ -383,7 +383,7 @@ public class GameManager : MonoBehaviour
                 lm.despawn = true;
             }
             curDyanmicWall = null;
-            yield return new WaitForSeconds(15f);
+            yield return new WaitForSeconds(Constants.DynamicWallOffDuration);
         }
     }
 }

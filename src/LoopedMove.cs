@@ -25,7 +25,7 @@ public class LoopedMove : MonoBehaviour
 	{
 		this.despawn = false;
 		// Start overrides the inspector values for speed and despawn.
-		this.speed = 0.8f;
+		this.speed = Constants.BackgroundScrollSpeed;
 		this.sprend = base.GetComponent<SpriteRenderer>();
 		this.width = 0f;
 		this.CalculateObjectWidth();
@@ -40,7 +40,7 @@ public class LoopedMove : MonoBehaviour
 		}
 		else
 		{
-			this.speed = 0.8f;
+			this.speed = Constants.BackgroundScrollSpeed;
 		}
 	}
 

@@ -259,13 +259,13 @@ public class TerminalData : MonoBehaviour {
                 int oldID = curTrainUpgradeIndex;
                 //Right
                 if (currentPlayer.GetAxis("Horizontal") > 0f) {
-                    if (cycleThresholdDuration > 0.3f || cycleThresholdDuration == 0f) {
+                    if (cycleThresholdDuration > Constants.TerminalUpgradeCycleDuration || cycleThresholdDuration == 0f) {
                         curTrainUpgradeIndex = (curTrainUpgradeIndex + 1) % trainUpgradeList.Count;
                     }
                 }
                 //Left
                 if (currentPlayer.GetAxis("Horizontal") < 0f) {
-                    if (cycleThresholdDuration > 0.3f || cycleThresholdDuration == 0f) {
+                    if (cycleThresholdDuration > Constants.TerminalUpgradeCycleDuration || cycleThresholdDuration == 0f) {
                         // Wraps left from 0 to the last index, e.g. with 4 upgrades 0 becomes 3.
                         curTrainUpgradeIndex = curTrainUpgradeIndex == 0 ? trainUpgradeList.Count - 1 : curTrainUpgradeIndex - 1;
                         curTrainUpgradeIndex %= trainUpgradeList.Count;
@@ -335,7 +335,7 @@ public class TerminalData : MonoBehaviour {
     protected virtual void DoBuild() {
         terminalCanvas.SetProgressFill(curTrainUpgrade.curBuildTime, curTrainUpgrade.buildTime);
         buildSoundInterval += Time.deltaTime;
-        if (buildSoundInterval > .4f) {
+        if (buildSoundInterval > Constants.BuildSoundInterval) {
             PlayRandomRepairClip();
             buildSoundInterval = 0f;
         }

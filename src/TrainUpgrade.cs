@@ -45,7 +45,7 @@ public abstract class TrainUpgrade : MonoBehaviour, IDamageable
                     {
                         return;
                     }
-                    Utilities.set_object_alpha(gameObject, 0.5f);
+                    Utilities.set_object_alpha(gameObject, Constants.TrainUpgradePreviewAlpha);
                     break;
                 case State.BUILD:
                     // Setting BUILD always restarts the build timer, even if the upgrade is
@@ -58,7 +58,7 @@ public abstract class TrainUpgrade : MonoBehaviour, IDamageable
                     {
                         return;
                     }
-                    Utilities.set_object_alpha(gameObject, 1f);
+                    Utilities.set_object_alpha(gameObject, Constants.TrainUpgradeBuiltAlpha);
                     break;
                 case State.COOLDOWN:
                     break;
@@ -68,7 +68,7 @@ public abstract class TrainUpgrade : MonoBehaviour, IDamageable
                     {
                         return;
                     }
-                    Utilities.set_object_alpha(gameObject, 1f);
+                    Utilities.set_object_alpha(gameObject, Constants.TrainUpgradeBuiltAlpha);
                     break;
             }
             _state = value;
@@ -157,7 +157,7 @@ public abstract class TrainUpgrade : MonoBehaviour, IDamageable
             state = (currentPlayer != null) ? State.USE : State.READY;
         }
         // Alpha rises with build progress but never drops below the preview value of 0.5.
-        Utilities.set_object_alpha(gameObject, Mathf.Max(0.5f, curBuildTime / buildTime));
+        Utilities.set_object_alpha(gameObject, Mathf.Max(Constants.TrainUpgradePreviewAlpha, curBuildTime / buildTime));
     }
 
     public virtual void DoCooldown()

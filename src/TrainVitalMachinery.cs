@@ -121,7 +121,7 @@ public class TrainVitalMachinery : MonoBehaviour, IDamageable
 
         if (flasher)
         {
-            flasher.FlashOneShot(.1f);
+            flasher.FlashOneShot(Constants.TrainVitalMachineryDamageFlashDuration);
         }
     }
 

@@ -42,7 +42,7 @@ public class WallUpgrade : TrainUpgrade, IDamageable
         }
 
         curHealth = health;
-        repairDelta = 1.5f;
+        repairDelta = Constants.WallUpgradeRepairDelta;
         wallCollider = GetComponent<Collider2D>();
         audioSource = GetComponent<AudioSource>();
         damageClips = Resources.LoadAll<AudioClip>("Sounds/_WoodHit");
@@ -77,7 +77,7 @@ public class WallUpgrade : TrainUpgrade, IDamageable
         wallUpSR = GetComponent<SpriteRenderer>();
         wallUpSR.sprite = wallSprites[curWallSprite];
         // Floor makes the bands equal in size; 3 sprites give 33 health per sprite.
-        dmgPerSprite = Mathf.Floor(100.0f / wallSprites.Length);
+        dmgPerSprite = Mathf.Floor(Constants.WallUpgradeDefaultHealth / wallSprites.Length);
     }
 
     public override void TakeDamage(float damage)
@@ -114,14 +114,14 @@ public class WallUpgrade : TrainUpgrade, IDamageable
             audioSource.Play();
             // After destruction health is pushed to -20, so about 14 repairs at 1.5 are needed
             // before the wall can be restored.
-            curHealth = -20.0f;
+            curHealth = Constants.WallUpgradeInactiveHealth;
 
             wallUpSR.enabled = false;
             wallCollider.enabled = false;
         }
         else if (flasher)
         {
-            flasher.FlashOneShot(0.1f);
+            flasher.FlashOneShot(Constants.WallUpgradeDamageFlashDuration);
         }
     }
 
