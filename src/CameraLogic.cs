@@ -39,10 +39,6 @@ public class CameraLogic : MonoBehaviour
 
 	public float shakeAmount = 0.7f;
 
-	public CameraLogic()
-	{
-	}
-
 	private void Awake()
 	{
 		// Static handle set in Awake; the last instance to wake replaces any earlier one.
@@ -53,8 +49,7 @@ public class CameraLogic : MonoBehaviour
 	{
 		// Read before the Find calls below, so the inspector must assign trainBottom. With 4 cars,
 		// trainLength = 2.666 * 4 / 2 = 5.332.
-		TrainData component = this.trainBottom.GetComponent<TrainData>();
-		this.trainLength = 2.666f * (float)component.trainCarNumStart / 2f;
+		this.trainLength = 2.666f * this.trainBottom.GetComponent<TrainData>().trainCarNumStart / 2f;
 		this.depth = base.transform.position.z;
 		Camera.main.orthographicSize = this.startingZoom;
 		this.trainTop = GameObject.Find("Train_top");
@@ -65,8 +60,8 @@ public class CameraLogic : MonoBehaviour
 
 	private void Update()
 	{
-		// Only the first STATE value resets zoom; every other state runs shake, zoom and follow.
-		if (GameManager.S.cur_state != default(GameManager.STATE))
+		// Only MENU resets zoom; every other state runs shake, zoom and follow.
+		if (GameManager.S.cur_state != GameManager.STATE.MENU)
 		{
 			if (this.shake > 0f)
 			{
@@ -90,8 +85,7 @@ public class CameraLogic : MonoBehaviour
 					Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, this.minZoom, this.zoomSpeed);
 				}
 				// x stays at the start position; only y follows the trains' midpoint.
-				Vector3 position = new Vector3(this.camStartX, (this.trainTop.transform.position.y + this.trainBottom.transform.position.y) / 2f, this.depth);
-				base.transform.position = position;
+				base.transform.position = new Vector3(this.camStartX, (this.trainTop.transform.position.y + this.trainBottom.transform.position.y) / 2f, this.depth);
 			}
 		}
 		else

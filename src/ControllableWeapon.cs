@@ -108,7 +108,7 @@ public class ControllableWeapon : TrainUpgrade
             {
                 // Heat drains at 2 per second while the button is up, twice as fast as it builds
                 // when firing.
-                burnOutTime = Mathf.Max(burnOutTime - (1.0f*2f)*Time.deltaTime, 0.0f);
+                burnOutTime = Mathf.Max(burnOutTime - 2f * Time.deltaTime, 0.0f);
             }
 
             if ((state == State.COOLDOWN) && audioSrc.loop)
@@ -118,7 +118,7 @@ public class ControllableWeapon : TrainUpgrade
 
             if ((Mathf.Abs(currentPlayer.GetAxis("Horizontal"))!= 0.0f))
             {
-                GameObject grandParentObj = (gameObject.transform.parent).transform.parent.transform.parent.gameObject;
+                GameObject grandParentObj = transform.parent.parent.parent.gameObject;
 
                 float playerRotationFactor;
                 if (currentPlayer.GetButton("A"))
@@ -205,7 +205,7 @@ public class ControllableWeapon : TrainUpgrade
             }
             if (currentPlayer.GetButton("A"))
             {
-                burnOutTime += 1.0f * Time.deltaTime;
+                burnOutTime += Time.deltaTime;
 
                 // Reaching the heat limit forces the longer burnOutCoolDown and resets heat.
                 if (burnOut > 0.0f && burnOutTime >= burnOut)

@@ -11,10 +11,6 @@ public class DestroyAfterTime : MonoBehaviour
 
 	private float timer;
 
-	public DestroyAfterTime()
-	{
-	}
-
 	private void Update()
 	{
 		this.timer += Time.deltaTime;

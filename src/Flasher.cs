@@ -25,10 +25,6 @@ public class Flasher : MonoBehaviour, IFlashable
 
 	public Material matDefault;
 
-	public Flasher()
-	{
-	}
-
 	public virtual void Start()
 	{
 		// -1 means no one-shot duration override.

@@ -17,10 +17,6 @@ public class LoopedMove : MonoBehaviour
 
 	private float width;
 
-	public LoopedMove()
-	{
-	}
-
 	private void Start()
 	{
 		this.despawn = false;
@@ -59,8 +55,7 @@ public class LoopedMove : MonoBehaviour
 			base.transform.position = new Vector3(this.other.transform.position.x + this.width, base.transform.position.y, base.transform.position.z);
 		}
 		// Speed is in world units per fixed step, not per second.
-		Vector3 position = new Vector3(base.transform.position.x - this.speed, base.transform.position.y, base.transform.position.z);
-		base.transform.position = position;
+		base.transform.position = new Vector3(base.transform.position.x - this.speed, base.transform.position.y, base.transform.position.z);
 	}
 
 	private void CalculateObjectWidth()

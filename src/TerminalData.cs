@@ -91,7 +91,7 @@ public class TerminalData : MonoBehaviour {
         if(type == Type.CONDUCTOR || type == Type.REPAIR || type == Type.DEFEND) {
             if(curTrainUpgradeObj == null) {
                 CreateUpgradeObject();
-                curTrainUpgrade.GetComponent<TrainUpgrade>().state = TrainUpgrade.State.READY;
+                curTrainUpgrade.state = TrainUpgrade.State.READY;
                 state = State.OPEN;
             }
             
@@ -319,11 +319,11 @@ public class TerminalData : MonoBehaviour {
         
         // Relies on the terminal sitting two levels below the train root; the top train is rotated
         // 180 degrees, so its upgrades are flipped to match.
-        GameObject trainTopOrBot = transform.parent.transform.parent.gameObject;
+        GameObject trainTopOrBot = transform.parent.parent.gameObject;
         if(trainTopOrBot.name == "Train_top") {
             quaternion = Quaternion.Euler(0, 0, 180);
         }
-        curTrainUpgradeObj = Instantiate(curTrainUpgradeObj, instantiatePos, quaternion, this.transform) as GameObject;
+        curTrainUpgradeObj = Instantiate(curTrainUpgradeObj, instantiatePos, quaternion, this.transform);
         curTrainUpgrade = curTrainUpgradeObj.GetComponent<TrainUpgrade>();
         curTrainUpgrade.state = TrainUpgrade.State.PREVIEW;
         ControllableWeapon weapon = curTrainUpgradeObj.GetComponent<ControllableWeapon>();

@@ -64,7 +64,7 @@ public class TrainData : MonoBehaviour
             // x+4.
             Vector3 instantiatePos = new Vector3(transform.position.x - trainWidth * trainCarNum / 2 + i * trainWidth + trainWidth / 2, transform.position.y, transform.position.z);
 
-            GameObject trainCarObj = Instantiate(trainCarPrefab, instantiatePos, Quaternion.identity, this.gameObject.transform) as GameObject;
+            GameObject trainCarObj = Instantiate(trainCarPrefab, instantiatePos, Quaternion.identity, this.gameObject.transform);
             trainCarObj.GetComponent<TrainCar>().Initalize(i);
             
             if (i == 0) //If first train car
@@ -72,14 +72,14 @@ public class TrainData : MonoBehaviour
                 trainCarObj.transform.FindChild("TrainCarLeft").gameObject.SetActive(true);
                 if (isTopCar)
                 {
-                    GameObject conductorObj = Instantiate(conductorPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform) as GameObject;
+                    GameObject conductorObj = Instantiate(conductorPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform);
                     conductorObj.transform.position -= Vector3.right * 1.1f;
                     conductorObj.transform.rotation = Quaternion.Euler(0f, 0f, -90);
                     conductorObj.GetComponent<SpriteRenderer>().sortingOrder = 1;
                 }
                 if (!isTopCar && shieldPrefab)
                 {
-                    GameObject weaponObj = Instantiate(shieldPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform) as GameObject;
+                    GameObject weaponObj = Instantiate(shieldPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform);
                     weaponObj.transform.position += Vector3.right * -1.2f;
                     weaponObj.transform.rotation = Quaternion.Euler(0, 0, -90);
                     weaponObj.GetComponent<SpriteRenderer>().sortingOrder = 1;
@@ -90,14 +90,14 @@ public class TrainData : MonoBehaviour
                 trainCarObj.transform.FindChild("TrainCarRight").gameObject.SetActive(true);
                 if (!isTopCar)
                 {
-                    GameObject conductorObj = Instantiate(conductorPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform) as GameObject;
-                    conductorObj.transform.position += Vector3.right * 1.1f + Vector3.zero;
+                    GameObject conductorObj = Instantiate(conductorPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform);
+                    conductorObj.transform.position += Vector3.right * 1.1f;
                     conductorObj.transform.rotation = Quaternion.Euler(0f, 0f, 90);
                     conductorObj.GetComponent<SpriteRenderer>().sortingOrder = 1;
                 }
                 if (isTopCar && shieldPrefab)
                 {
-                    GameObject weaponObj = Instantiate(shieldPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform) as GameObject;
+                    GameObject weaponObj = Instantiate(shieldPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform);
                     // The whole train is rotated 180 degrees below, so this offset flips with it.
                     weaponObj.transform.position -= Vector3.right * -1.2f; //I don't know why, but one sign has to be opposite for the top and bottom
                     weaponObj.transform.rotation = Quaternion.Euler(0, 0, 90);
@@ -123,7 +123,7 @@ public class TrainData : MonoBehaviour
         {
             // Players are spaced one car width apart, starting half a car left of centre.
             Vector3 instantiatePos = new Vector3(transform.position.x - trainWidth / 2 + i * trainWidth, transform.position.y, transform.position.z);
-            GameObject playerObj = Instantiate(playerPrefab, instantiatePos, Quaternion.identity, this.gameObject.transform) as GameObject;
+            GameObject playerObj = Instantiate(playerPrefab, instantiatePos, Quaternion.identity, this.gameObject.transform);
 
 
             // The bottom train's players use ids from 2, so two players per train map to Rewired

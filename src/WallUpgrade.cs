@@ -107,7 +107,7 @@ public class WallUpgrade : TrainUpgrade, IDamageable
                 {
                     newPos.y += 1.3f;
                 }
-                GameObject warningObjInstance = Instantiate(warningObj, newPos, Quaternion.identity) as GameObject;
+                GameObject warningObjInstance = Instantiate(warningObj, newPos, Quaternion.identity);
                 warningObjInstance.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
             }
             audioSource.clip = destroySound;

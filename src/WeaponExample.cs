@@ -12,7 +12,7 @@ public class WeaponExample : MonoBehaviour, Weapon
         // Fires only when the counter is an exact multiple of 30, such as 0, 30 or 60.
         if (activeCounter % 30f == 0f)
         {
-            GameObject f = Instantiate(bulletPrefab, transform.position, Quaternion.identity) as GameObject;
+            Instantiate(bulletPrefab, transform.position, Quaternion.identity);
         }
         
     }
