@@ -26,7 +26,7 @@ public class Bullet : MonoBehaviour
 
     private Flasher flasher;
 
-    private void Initalize(float speed, float damage)
+    private void Initialize(float speed, float damage)
     {
         this.damage = damage;
     }
@@ -125,10 +125,10 @@ public class Bullet : MonoBehaviour
                     Instantiate(GameManager.S.hit["ShieldHit"], transform.position, transform.rotation);
                 }
 
-                ControllableShield coolShield = coll.gameObject.GetComponent<ControllableShield>();
+                ControllableShield shield = coll.gameObject.GetComponent<ControllableShield>();
                 // A bullet leaves its own side's shield without being destroyed; on an enemy shield
                 // the shield's TakeDamage destroys it.
-                if (coolShield.isTopCar == isTopTrainBullet)
+                if (shield.isTopCar == isTopTrainBullet)
                 {
                     return;
                 }
@@ -156,7 +156,7 @@ public class Bullet : MonoBehaviour
             if (coll.tag == "Player")
             {
                 PlayerData pd = coll.gameObject.GetComponent<PlayerData>();
-                Rigidbody2D rb2d = coll.gameObject.GetComponent<Rigidbody2D>();
+                Rigidbody2D playerBody = coll.gameObject.GetComponent<Rigidbody2D>();
 
                 //Stun
                 if (pd.state != PlayerData.State.STUNNED)
@@ -167,7 +167,7 @@ public class Bullet : MonoBehaviour
                     }
                     pd.Stun();
                     // Knockback is 30 percent of the bullet's velocity.
-                    rb2d.velocity = this.rb2d.velocity * 0.3f;
+                    playerBody.velocity = rb2d.velocity * 0.3f;
                 }
             }
             Destroy(gameObject);

@@ -67,9 +67,9 @@ public class CameraLogic : MonoBehaviour
 			{
 				// The shake amplitude drops by deltaTime each frame, so the shake fades until
 				// Shake() restores baseShake.
-				Vector3 vector = UnityEngine.Random.insideUnitCircle * this.shakeAmount;
-				vector.z = -10f;
-				base.transform.localPosition = vector;
+				Vector3 offset = UnityEngine.Random.insideUnitCircle * this.shakeAmount;
+				offset.z = -10f;
+				base.transform.localPosition = offset;
 				this.shakeAmount -= Time.deltaTime;
 				this.shake -= Time.deltaTime;
 			}
@@ -96,21 +96,21 @@ public class CameraLogic : MonoBehaviour
 
 	private bool IsGrowable()
 	{
-		Vector3 position = this.trainTop.transform.position;
-		position.x += this.trainLength;
-		Vector3 position2 = this.trainTop.transform.position;
-		position2.x -= this.trainLength;
-		Vector3 vector = Camera.main.WorldToViewportPoint(position);
-		Vector3 vector2 = Camera.main.WorldToViewportPoint(position2);
-		return vector.x >= 0.5f + this.growBounds || vector2.x <= 0.5f - this.growBounds;
+		Vector3 rightEnd = this.trainTop.transform.position;
+		rightEnd.x += this.trainLength;
+		Vector3 leftEnd = this.trainTop.transform.position;
+		leftEnd.x -= this.trainLength;
+		Vector3 rightView = Camera.main.WorldToViewportPoint(rightEnd);
+		Vector3 leftView = Camera.main.WorldToViewportPoint(leftEnd);
+		return rightView.x >= 0.5f + this.growBounds || leftView.x <= 0.5f - this.growBounds;
 	}
 
 	private bool IsReducable()
 	{
-		Vector3 vector = Camera.main.WorldToViewportPoint(this.trainTop.transform.position);
+		Vector3 centreView = Camera.main.WorldToViewportPoint(this.trainTop.transform.position);
 		// The train's half length in viewport units, as the ends are compared in IsGrowable.
-		float length = Camera.main.WorldToViewportPoint(this.trainTop.transform.position + Vector3.right * this.trainLength).x - vector.x;
-		return vector.x + length < 0.5f + this.shrinkBounds && vector.x - length > 0.5f - this.shrinkBounds && Camera.main.orthographicSize > this.minZoom;
+		float halfLength = Camera.main.WorldToViewportPoint(this.trainTop.transform.position + Vector3.right * this.trainLength).x - centreView.x;
+		return centreView.x + halfLength < 0.5f + this.shrinkBounds && centreView.x - halfLength > 0.5f - this.shrinkBounds && Camera.main.orthographicSize > this.minZoom;
 	}
 
 	public void Shake()

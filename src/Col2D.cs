@@ -9,11 +9,11 @@ public static class Col2D
 	/// </summary>
 	public static bool is_place_free(float x, float y, GameObject go, string layerName)
 	{
-		Vector2 vector = new Vector2(x + 0.1f, y - 0.1f);
+		Vector2 topLeft = new Vector2(x + 0.1f, y - 0.1f);
 		// go must have a SpriteRenderer.
 		SpriteRenderer component = go.GetComponent<SpriteRenderer>();
-		Vector2 vector2 = new Vector2(x + component.bounds.size.x - 0.1f, y - component.bounds.size.y + 0.1f);
-		Collider2D collider2D = Physics2D.OverlapArea(vector, vector2, 1 << LayerMask.NameToLayer(layerName));
+		Vector2 bottomRight = new Vector2(x + component.bounds.size.x - 0.1f, y - component.bounds.size.y + 0.1f);
+		Collider2D collider2D = Physics2D.OverlapArea(topLeft, bottomRight, 1 << LayerMask.NameToLayer(layerName));
 		if (collider2D == null)
 		{
 			return true;
@@ -26,10 +26,10 @@ public static class Col2D
 	/// </summary>
 	public static bool is_place_free(float x, float y, GameObject go)
 	{
-		Vector2 vector = new Vector2(x + 0.1f, y - 0.1f);
+		Vector2 topLeft = new Vector2(x + 0.1f, y - 0.1f);
 		SpriteRenderer component = go.GetComponent<SpriteRenderer>();
-		Vector2 vector2 = new Vector2(x + component.bounds.size.x - 0.1f, y - component.bounds.size.y + 0.1f);
-		Collider2D collider2D = Physics2D.OverlapArea(vector, vector2);
+		Vector2 bottomRight = new Vector2(x + component.bounds.size.x - 0.1f, y - component.bounds.size.y + 0.1f);
+		Collider2D collider2D = Physics2D.OverlapArea(topLeft, bottomRight);
 		if (collider2D == null)
 		{
 			return true;
@@ -43,9 +43,9 @@ public static class Col2D
 	/// </summary>
 	public static bool is_place_free(float x, float y)
 	{
-		Vector2 vector = new Vector2(x - 0.1f, y - 0.1f);
-		Vector2 vector2 = new Vector2(x + 0.1f, y + 0.1f);
-		Collider2D collider2D = Physics2D.OverlapArea(vector, vector2);
+		Vector2 bottomLeft = new Vector2(x - 0.1f, y - 0.1f);
+		Vector2 topRight = new Vector2(x + 0.1f, y + 0.1f);
+		Collider2D collider2D = Physics2D.OverlapArea(bottomLeft, topRight);
 		if (collider2D == null)
 		{
 			return true;
@@ -56,9 +56,9 @@ public static class Col2D
 
 	public static bool is_place_free(float x, float y, string layerName)
 	{
-		Vector2 vector = new Vector2(x - 0.1f, y - 0.1f);
-		Vector2 vector2 = new Vector2(x + 0.1f, y + 0.1f);
-		Collider2D collider2D = Physics2D.OverlapArea(vector, vector2, 1 << LayerMask.NameToLayer(layerName));
+		Vector2 bottomLeft = new Vector2(x - 0.1f, y - 0.1f);
+		Vector2 topRight = new Vector2(x + 0.1f, y + 0.1f);
+		Collider2D collider2D = Physics2D.OverlapArea(bottomLeft, topRight, 1 << LayerMask.NameToLayer(layerName));
 		if (collider2D == null)
 		{
 			return true;
@@ -71,17 +71,17 @@ public static class Col2D
 	/// </summary>
 	public static Collider2D get_collider_place(float x, float y, string layerName)
 	{
-		Vector2 vector = new Vector2(x - 0.1f, y - 0.1f);
-		Vector2 vector2 = new Vector2(x + 0.1f, y + 0.1f);
-		return Physics2D.OverlapArea(vector, vector2, 1 << LayerMask.NameToLayer(layerName));
+		Vector2 bottomLeft = new Vector2(x - 0.1f, y - 0.1f);
+		Vector2 topRight = new Vector2(x + 0.1f, y + 0.1f);
+		return Physics2D.OverlapArea(bottomLeft, topRight, 1 << LayerMask.NameToLayer(layerName));
 	}
 
 	public static Collider2D get_collider_place(float x, float y, GameObject go, string layerName)
 	{
-		Vector2 vector = new Vector2(x + 0.1f, y - 0.1f);
+		Vector2 topLeft = new Vector2(x + 0.1f, y - 0.1f);
 		SpriteRenderer component = go.GetComponent<SpriteRenderer>();
-		Vector2 vector2 = new Vector2(x + component.bounds.size.x - 0.1f, y - component.bounds.size.y + 0.1f);
-		return Physics2D.OverlapArea(vector, vector2, 1 << LayerMask.NameToLayer(layerName));
+		Vector2 bottomRight = new Vector2(x + component.bounds.size.x - 0.1f, y - component.bounds.size.y + 0.1f);
+		return Physics2D.OverlapArea(topLeft, bottomRight, 1 << LayerMask.NameToLayer(layerName));
 	}
 
 	/// <summary>
@@ -89,18 +89,18 @@ public static class Col2D
 	/// </summary>
 	public static GameObject get_object_place(float x, float y, string layerName)
 	{
-		Vector2 vector = new Vector2(x - 0.1f, y - 0.1f);
-		Vector2 vector2 = new Vector2(x + 0.1f, y + 0.1f);
-		Collider2D collider2D = Physics2D.OverlapArea(vector, vector2, 1 << LayerMask.NameToLayer(layerName));
+		Vector2 bottomLeft = new Vector2(x - 0.1f, y - 0.1f);
+		Vector2 topRight = new Vector2(x + 0.1f, y + 0.1f);
+		Collider2D collider2D = Physics2D.OverlapArea(bottomLeft, topRight, 1 << LayerMask.NameToLayer(layerName));
 		return collider2D.gameObject;
 	}
 
 	public static GameObject get_object_place(float x, float y, GameObject go, string layerName)
 	{
-		Vector2 vector = new Vector2(x + 0.1f, y - 0.1f);
+		Vector2 topLeft = new Vector2(x + 0.1f, y - 0.1f);
 		SpriteRenderer component = go.GetComponent<SpriteRenderer>();
-		Vector2 vector2 = new Vector2(x + component.bounds.size.x - 0.1f, y - component.bounds.size.y + 0.1f);
-		Collider2D collider2D = Physics2D.OverlapArea(vector, vector2, 1 << LayerMask.NameToLayer(layerName));
+		Vector2 bottomRight = new Vector2(x + component.bounds.size.x - 0.1f, y - component.bounds.size.y + 0.1f);
+		Collider2D collider2D = Physics2D.OverlapArea(topLeft, bottomRight, 1 << LayerMask.NameToLayer(layerName));
 		return collider2D.gameObject;
 	}
 }

@@ -118,7 +118,7 @@ public class ControllableWeapon : TrainUpgrade
 
             if ((Mathf.Abs(currentPlayer.GetAxis("Horizontal"))!= 0.0f))
             {
-                GameObject grandParentObj = transform.parent.parent.parent.gameObject;
+                GameObject trainObj = transform.parent.parent.parent.gameObject;
 
                 float playerRotationFactor;
                 if (currentPlayer.GetButton("A"))
@@ -134,7 +134,7 @@ public class ControllableWeapon : TrainUpgrade
 
                 // The bottom train is flipped, so its stick input is inverted to turn the barrel
                 // the same way on screen.
-                if (grandParentObj.name == "Train_bottom")
+                if (trainObj.name == "Train_bottom")
                 {
                     playerInputRotation = -currentPlayer.GetAxis("Horizontal");
                 }

@@ -57,7 +57,7 @@ public class GameManager : MonoBehaviour
     public bool topLoss;
     public GameObject dynamicWallSpawnAnchor;
     GameObject dynamicWallPrefab;
-    GameObject curDyanmicWall;
+    GameObject curDynamicWall;
 
     AudioSource aSource;
     public AudioSource bgm;
@@ -372,17 +372,17 @@ public class GameManager : MonoBehaviour
 
         while (true)
         {
-            curDyanmicWall = Instantiate(dynamicWallPrefab, dynamicWallSpawnAnchor.transform.position, Quaternion.identity);
+            curDynamicWall = Instantiate(dynamicWallPrefab, dynamicWallSpawnAnchor.transform.position, Quaternion.identity);
             yield return new WaitForSeconds(Constants.DynamicWallOnDuration);
-            for (int i = 0; i < curDyanmicWall.transform.childCount; i++)
+            for (int i = 0; i < curDynamicWall.transform.childCount; i++)
             {
-                GameObject wall = curDyanmicWall.transform.GetChild(i).gameObject;
+                GameObject wall = curDynamicWall.transform.GetChild(i).gameObject;
                 // Every child of the wall prefab needs a LoopedMove, or the next line throws.
                 LoopedMove lm = wall.GetComponent<LoopedMove>();
 
                 lm.despawn = true;
             }
-            curDyanmicWall = null;
+            curDynamicWall = null;
             yield return new WaitForSeconds(Constants.DynamicWallOffDuration);
         }
     }

@@ -42,8 +42,8 @@ public class LoopedMove : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		float num = Camera.main.ScreenToWorldPoint(new Vector3(0f, 0f, 0f)).x;
-		if (base.transform.position.x + this.width / 2f < num)
+		float screenLeft = Camera.main.ScreenToWorldPoint(new Vector3(0f, 0f, 0f)).x;
+		if (base.transform.position.x + this.width / 2f < screenLeft)
 		{
 			if (this.despawn)
 			{
@@ -70,9 +70,9 @@ public class LoopedMove : MonoBehaviour
 		{
 			for (int i = 0; i < base.transform.childCount; i++)
 			{
-				GameObject gameObject = base.transform.GetChild(i).gameObject;
-				SpriteRenderer componentInChildren = gameObject.GetComponentInChildren<SpriteRenderer>();
-				this.width += componentInChildren.bounds.size.x;
+				GameObject child = base.transform.GetChild(i).gameObject;
+				SpriteRenderer childRenderer = child.GetComponentInChildren<SpriteRenderer>();
+				this.width += childRenderer.bounds.size.x;
 			}
 		}
 		else

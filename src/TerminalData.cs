@@ -315,15 +315,15 @@ public class TerminalData : MonoBehaviour {
         // Holds the prefab only until Instantiate below replaces it with the spawned instance.
         curTrainUpgradeObj = trainUpgradeList[curTrainUpgradeIndex];
         instantiatePos.y += this.transform.up.y * .53f;
-        Quaternion quaternion = Quaternion.identity;
+        Quaternion rotation = Quaternion.identity;
         
         // Relies on the terminal sitting two levels below the train root; the top train is rotated
         // 180 degrees, so its upgrades are flipped to match.
         GameObject trainTopOrBot = transform.parent.parent.gameObject;
         if(trainTopOrBot.name == "Train_top") {
-            quaternion = Quaternion.Euler(0, 0, 180);
+            rotation = Quaternion.Euler(0, 0, 180);
         }
-        curTrainUpgradeObj = Instantiate(curTrainUpgradeObj, instantiatePos, quaternion, this.transform);
+        curTrainUpgradeObj = Instantiate(curTrainUpgradeObj, instantiatePos, rotation, this.transform);
         curTrainUpgrade = curTrainUpgradeObj.GetComponent<TrainUpgrade>();
         curTrainUpgrade.state = TrainUpgrade.State.PREVIEW;
         ControllableWeapon weapon = curTrainUpgradeObj.GetComponent<ControllableWeapon>();

@@ -16,7 +16,7 @@ public class TrainCar : MonoBehaviour
 
     public GameObject warningGameObject;
 
-	public void Initalize(int trainNum)
+	public void Initialize(int trainNum)
     {
         this.trainNum = trainNum;
     }

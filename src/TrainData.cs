@@ -57,15 +57,15 @@ public class TrainData : MonoBehaviour
     void create_train_cars(int trainCarNum = 5)
     {
         SpriteRenderer trainCarSR = trainCarPrefab.GetComponent<SpriteRenderer>();
-        trainWidth = trainCarSR.bounds.size.x;
+        carWidth = trainCarSR.bounds.size.x;
         for (int i = 0; i < trainCarNum; ++i)
         {
             // Centres the row on the train, e.g. width 2 and 5 cars put car 0 at x−4 and car 4 at
             // x+4.
-            Vector3 instantiatePos = new Vector3(transform.position.x - trainWidth * trainCarNum / 2 + i * trainWidth + trainWidth / 2, transform.position.y, transform.position.z);
+            Vector3 instantiatePos = new Vector3(transform.position.x - carWidth * trainCarNum / 2 + i * carWidth + carWidth / 2, transform.position.y, transform.position.z);
 
             GameObject trainCarObj = Instantiate(trainCarPrefab, instantiatePos, Quaternion.identity, this.gameObject.transform);
-            trainCarObj.GetComponent<TrainCar>().Initalize(i);
+            trainCarObj.GetComponent<TrainCar>().Initialize(i);
             
             if (i == 0) //If first train car
             {
@@ -79,10 +79,10 @@ public class TrainData : MonoBehaviour
                 }
                 if (!isTopCar && shieldPrefab)
                 {
-                    GameObject weaponObj = Instantiate(shieldPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform);
-                    weaponObj.transform.position += Vector3.right * -1.2f;
-                    weaponObj.transform.rotation = Quaternion.Euler(0, 0, -90);
-                    weaponObj.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                    GameObject shieldObj = Instantiate(shieldPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform);
+                    shieldObj.transform.position += Vector3.right * -1.2f;
+                    shieldObj.transform.rotation = Quaternion.Euler(0, 0, -90);
+                    shieldObj.GetComponent<SpriteRenderer>().sortingOrder = 1;
                 }
             }
             if (i == trainCarNum - 1) //If last train car
@@ -97,11 +97,11 @@ public class TrainData : MonoBehaviour
                 }
                 if (isTopCar && shieldPrefab)
                 {
-                    GameObject weaponObj = Instantiate(shieldPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform);
+                    GameObject shieldObj = Instantiate(shieldPrefab, trainCarObj.transform.position, Quaternion.identity, trainCarObj.transform);
                     // The whole train is rotated 180 degrees below, so this offset flips with it.
-                    weaponObj.transform.position -= Vector3.right * -1.2f; //I don't know why, but one sign has to be opposite for the top and bottom
-                    weaponObj.transform.rotation = Quaternion.Euler(0, 0, 90);
-                    weaponObj.GetComponent<SpriteRenderer>().sortingOrder = 1;
+                    shieldObj.transform.position -= Vector3.right * -1.2f; //I don't know why, but one sign has to be opposite for the top and bottom
+                    shieldObj.transform.rotation = Quaternion.Euler(0, 0, 90);
+                    shieldObj.GetComponent<SpriteRenderer>().sortingOrder = 1;
                 }
             }
             trainCars.Add(trainCarObj);
@@ -122,22 +122,22 @@ public class TrainData : MonoBehaviour
         for (int i = 0; i < numPlayers; ++i)
         {
             // Players are spaced one car width apart, starting half a car left of centre.
-            Vector3 instantiatePos = new Vector3(transform.position.x - trainWidth / 2 + i * trainWidth, transform.position.y, transform.position.z);
+            Vector3 instantiatePos = new Vector3(transform.position.x - carWidth / 2 + i * carWidth, transform.position.y, transform.position.z);
             GameObject playerObj = Instantiate(playerPrefab, instantiatePos, Quaternion.identity, this.gameObject.transform);
 
 
             // The bottom train's players use ids from 2, so two players per train map to Rewired
             // ids 0 to 3.
-            int startPos = 0;
+            int firstPlayerId = 0;
             if (!isTopCar)
             {
-                startPos = 2;
+                firstPlayerId = 2;
             }
-            playerObj.GetComponent<PlayerControl>().playerId = startPos + i;
+            playerObj.GetComponent<PlayerControl>().playerId = firstPlayerId + i;
             playerObj.GetComponent<PlayerControl>().Initialize();
-            if (startPos + i < matList.Count)
+            if (firstPlayerId + i < matList.Count)
             {
-                playerObj.transform.GetChild(0).GetComponent<SpriteRenderer>().material = matList[startPos + i];
+                playerObj.transform.GetChild(0).GetComponent<SpriteRenderer>().material = matList[firstPlayerId + i];
             }
             players.Add(playerObj);
         }
@@ -213,7 +213,7 @@ public class TrainData : MonoBehaviour
         }
     }
 
-    private float trainWidth;
+    private float carWidth;
 
     public void MinusTrainHealthBar(float damage)
     {

@@ -39,13 +39,13 @@ public static class Utilities
 	/// </summary>
 	public static Color TransformHSV(Color c, float H, float S, float V)
 	{
-		float num = V * S * Mathf.Cos(H * 3.1415927f / 180f);
-		float num2 = V * S * Mathf.Sin(H * 3.1415927f / 180f);
+		float vsCos = V * S * Mathf.Cos(H * Mathf.PI / 180f);
+		float vsSin = V * S * Mathf.Sin(H * Mathf.PI / 180f);
 		return new Color
 		{
-			r = (0.299f * V + 0.701f * num + 0.168f * num2) * c.r + (0.587f * V - 0.587f * num + 0.33f * num2) * c.g + (0.114f * V - 0.114f * num - 0.497f * num2) * c.b,
-			g = (0.299f * V - 0.299f * num - 0.328f * num2) * c.r + (0.587f * V + 0.413f * num + 0.035f * num2) * c.g + (0.114f * V - 0.114f * num + 0.292f * num2) * c.b,
-			b = (0.299f * V - 0.3f * num + 1.25f * num2) * c.r + (0.587f * V - 0.588f * num - 1.05f * num2) * c.g + (0.114f * V + 0.886f * num - 0.203f * num2) * c.b,
+			r = (0.299f * V + 0.701f * vsCos + 0.168f * vsSin) * c.r + (0.587f * V - 0.587f * vsCos + 0.33f * vsSin) * c.g + (0.114f * V - 0.114f * vsCos - 0.497f * vsSin) * c.b,
+			g = (0.299f * V - 0.299f * vsCos - 0.328f * vsSin) * c.r + (0.587f * V + 0.413f * vsCos + 0.035f * vsSin) * c.g + (0.114f * V - 0.114f * vsCos + 0.292f * vsSin) * c.b,
+			b = (0.299f * V - 0.3f * vsCos + 1.25f * vsSin) * c.r + (0.587f * V - 0.588f * vsCos - 1.05f * vsSin) * c.g + (0.114f * V + 0.886f * vsCos - 0.203f * vsSin) * c.b,
 			a = 1f
 		};
 	}
